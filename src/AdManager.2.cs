@@ -48,8 +48,18 @@ public partial class AdManager : MonoBehaviour {
         if (!test) {
 
             playerController.Die ();
+            playerController.reviveAsked = false;
             revivePanel.SetActive (false);
         }
+    }
+
+    /// <summary>
+    /// Ends the countdown that is still running, so that only this death is counted.
+    /// </summary>
+    IEnumerator WaitAndDie () {
+        test = true;
+        yield return null;
+        playerController.Die ();
     }
 
     public void Revive () {

@@ -98,11 +98,12 @@ public class GameTests
     public void Death_ShowsGameover_ShakesTheCamera_AndRetryRebuildsTheLevel()
     {
         GameScene scene = Playing();
-        PlayerPrefs.SetInt("NOADS", 10);
         Animator cameraAnimator = scene.cameraBehavior.GetComponent<Animator>();
 
         RollThrough(scene, scene.Ahead("Gate"));
-        RollThrough(scene, scene.Ahead("Enemy"));
+        Transform enemy = scene.Ahead("Enemy");
+        RollThrough(scene, enemy);
+        scene.Frames(200);
 
         Assert.Equal(Game_Controller.GameState.GAMEOVER, Game_Controller.gameState);
         Assert.True(scene.game.gameoverPanel.activeSelf);
@@ -125,6 +126,10 @@ public class GameTests
         Assert.Equal(-10, scene.cameraBehavior.cameraParent.position.z, 0.01);
         scene.Frames(30);
         Assert.Equal(0, scene.ball.transform.position.z, 0.01);
+
+        scene.Run("play");
+        RollThrough(scene, enemy);
+        Assert.True(scene.ads.revivePanel.activeSelf);
     }
 
     [Fact]
