@@ -40,6 +40,7 @@ public class GameTests
         Assert.Equal(Game_Controller.GameState.GAME, Game_Controller.gameState);
         Assert.Equal(15, scene.ball.transform.position.z, 0.01);
         Assert.Equal(1, scene.ball.transform.position.x, 0.01);
+        Assert.NotEqual(0, scene.player.sphereMesh.transform.rotation.x);
         Assert.Equal(scene.ball.transform.position.z - 10, scene.cameraBehavior.cameraParent.position.z, 0.01);
         Assert.Equal(scene.ball.transform.position.z, scene.chunks.levelSlider.value, 0.01);
         Assert.Equal(135, scene.chunks.levelSlider.maxValue, 0.01);

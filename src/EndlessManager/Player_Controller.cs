@@ -227,6 +227,7 @@ namespace EndlessManager
             if (Game_Controller.gameState == Game_Controller.GameState.GAME)
             {
                 MoveAlongDirection();
+                RotateMesh();
             }
         }
 
@@ -297,6 +298,7 @@ namespace EndlessManager
                 // Both positions start equal, so the drag displacement starts at zero.
                 slidePressedPos = GetCorrectedMousePosition();
                 slideReleasedPos = GetCorrectedMousePosition();
+                pressedXPos = rotationCenter.rotation.z;
             }
             else if (Input.GetMouseButton(0))
             {
@@ -336,23 +338,66 @@ namespace EndlessManager
 
         private void ManageTapControl()
         {
+            if (Input.GetMouseButtonDown(0))
+            {
+                if (tapAction == 0)
+                {
+                    Jump();
+                }
+                else
+                {
+                    SwitchSide();
+                }
+            }
         }
 
         private void ManagePressControl()
         {
+            if (Input.GetMouseButton(0))
+            {
+                // Gravity is overcome while holding, up to the max velocity
+                Vector3 vel = thisRigidbody.velocity;
+                vel.y = Mathf.Min(vel.y - 2 * Physics.gravity.y * Time.deltaTime, pressMaxVelocity);
+                thisRigidbody.velocity = vel;
+            }
+            else if (Input.GetMouseButtonUp(0))
+            {
+                thisRigidbody.AddForce(Vector3.up * pressUpForce, ForceMode.Impulse);
+            }
         }
 
         private void Jump()
         {
+            thisRigidbody.AddForce(Vector3.up * jumpForce, ForceMode.Impulse);
         }
 
         private void SwitchSide()
         {
+            // A tap during a switch starts no second one
+            if (!switchSideCoroutineActive)
+            {
+                StartCoroutine(SwitchSideCoroutine());
+            }
         }
 
         private IEnumerator SwitchSideCoroutine()
         {
-            yield return null;
+            switchSideCoroutineActive = true;
+
+            // The other side is the mirror of the start x
+            float targetX = isRightSide ? -switchSideMaxX : switchSideMaxX;
+            Vector3 pos = transform.position;
+
+            while (pos.x != targetX)
+            {
+                pos = transform.position;
+                pos.x = Mathf.MoveTowards(pos.x, targetX, sideSpeed * Time.deltaTime);
+                transform.position = pos;
+                yield return null;
+            }
+
+            isRightSide = !isRightSide;
+            switchSideCoroutineActive = false;
         }
 
         private void RotateMesh()
