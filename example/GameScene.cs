@@ -55,6 +55,8 @@ public class GameScene
         game = Add<Game_Controller>("Game Controller", null);
         game.menuPanel = Make("Menu Panel", canvas);
         game.playButton = Add<Button>("Play Button", game.menuPanel.transform);
+        game.newBallText = Make("New Ball Text", game.menuPanel.transform);
+        game.newBallText.SetActive(false);
         game.gameoverPanel = Make("Gameover Panel", canvas);
         game.gameoverPanel.SetActive(false);
         game.retryButton = Add<Button>("Retry Button", game.gameoverPanel.transform);
@@ -143,6 +145,7 @@ public class GameScene
         noThanksButton.onClick.AddListener(ads.Die);
 
         shop = Add<Shop_Balls_Manager>("Ball Shop", canvas);
+        game.shopBallsManager = shop;
         shop.gameObject.AddComponent<Animator>();
         shop.playerMeshRenderer = player.sphereMesh;
         shop.infoPanel = Make("Info Panel", canvas);
@@ -328,7 +331,7 @@ public class GameScene
         Vector3 pos = ball.transform.position;
         string panel = ads.revivePanel.activeSelf ? "revive " + F(ads.circularCounter.fillAmount)
             : game.gameoverPanel.activeSelf ? "gameover"
-            : game.menuPanel.activeSelf ? "menu"
+            : game.menuPanel.activeSelf ? (game.newBallText.activeSelf ? "menu newball" : "menu")
             : "none";
         string info = shop.infoPanel.GetComponent<Animator>().GetBool("Bump") ? " info \"" + shop.infoText.text.Replace('\n', ' ') + "\"" : "";
         Transform next = Ahead();

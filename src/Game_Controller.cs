@@ -18,10 +18,12 @@ public class Game_Controller : MonoBehaviour {
     public Chunk_Manager chunkManager;
     public Player_Controller playerController;
     public Camera_Behavior cameraBehavior;
+    public Shop_Balls_Manager shopBallsManager;
 
     [Header(" Panels ")]
     public GameObject menuPanel;
     public GameObject gameoverPanel;
+    public GameObject newBallText;
 
     [Header(" Texts ")]
     public Text scoreText;
@@ -78,6 +80,7 @@ public class Game_Controller : MonoBehaviour {
             PlayerPrefs.SetInt ("BESTSCORE", SCORE);
         }
 
+        shopBallsManager.UpdateProgress ();
         gameoverPanel.SetActive (true);
     }
 
@@ -88,6 +91,7 @@ public class Game_Controller : MonoBehaviour {
 
     public void SetNextLevel () {
         chunkManager.SetNextLevel ();
+        shopBallsManager.UpdateProgress ();
         ResetRun ();
     }
 
@@ -105,5 +109,6 @@ public class Game_Controller : MonoBehaviour {
 
         gameoverPanel.SetActive (false);
         menuPanel.SetActive (true);
+        newBallText.SetActive (shopBallsManager.IsNewBallAvailable ());
     }
 }

@@ -75,6 +75,8 @@ public class Gate : MonoBehaviour
 
     public void Animate()
     {
+        thisAnimator.SetBool("Blink", true);
+        circleParticle.Play();
     }
 
     private void StopAnimation()

@@ -145,7 +145,36 @@ public class Shop_Balls_Manager : MonoBehaviour
 
     public void UpdateProgress()
     {
+        level = PlayerPrefs.GetInt("LEVELREACHED");
+        gatesPassed = PlayerPrefs.GetInt("GATESPASSED");
+        bestScore = PlayerPrefs.GetInt("BESTSCORE");
+        loseTimes = PlayerPrefs.GetInt("GAMEOVERS");
+        perfectsMade = PlayerPrefs.GetInt("PERFECTS");
 
+        // The same skins as InitializeShopButtons; the level counts as shown, plus one.
+        for (int i = 1; i < 6; i++)
+        {
+            shopButtons[i].UpdateSlider(level + 1);
+        }
+        for (int i = 6; i < 11; i++)
+        {
+            shopButtons[i].UpdateSlider(gatesPassed);
+        }
+        for (int i = 11; i < 16; i++)
+        {
+            shopButtons[i].UpdateSlider(bestScore);
+        }
+        for (int i = 16; i < 21; i++)
+        {
+            shopButtons[i].UpdateSlider(loseTimes);
+        }
+        for (int i = 21; i < 27; i++)
+        {
+            shopButtons[i].UpdateSlider(perfectsMade);
+        }
+
+        // A skin unlocked now gets its texture handler.
+        AddListeners();
     }
 
     void AddListeners()

@@ -34,16 +34,19 @@ public class GameTests
     [Fact]
     public void Play_RollsTheBallAlongZ_WithCameraAndSliderFollowing()
     {
-        GameScene scene = Playing();
+        var scene = new GameScene();
+        scene.ball.transform.position = new Vector3(1, GameScene.Ground, 5);
+        scene.Frames(1);
+        scene.Run("play");
         scene.Frames(60);
 
         Assert.Equal(Game_Controller.GameState.GAME, Game_Controller.gameState);
-        Assert.Equal(15, scene.ball.transform.position.z, 0.01);
+        Assert.Equal(20, scene.ball.transform.position.z, 0.01);
         Assert.Equal(1, scene.ball.transform.position.x, 0.01);
         Assert.NotEqual(0, scene.player.sphereMesh.transform.rotation.x);
-        Assert.Equal(scene.ball.transform.position.z - 10, scene.cameraBehavior.cameraParent.position.z, 0.01);
-        Assert.Equal(scene.ball.transform.position.z, scene.chunks.levelSlider.value, 0.01);
-        Assert.Equal(135, scene.chunks.levelSlider.maxValue, 0.01);
+        Assert.Equal(5, scene.cameraBehavior.cameraParent.position.z, 0.01);
+        Assert.Equal(15, scene.chunks.levelSlider.value, 0.01);
+        Assert.Equal(130, scene.chunks.levelSlider.maxValue, 0.01);
     }
 
     [Fact]
@@ -52,8 +55,10 @@ public class GameTests
         GameScene scene = Playing();
         AudioSource[] notes = Enumerable.Range(0, 3).Select(i => scene.player.pianoSoundsParent.GetChild(i).GetComponent<AudioSource>()).ToArray();
 
+        Gate gate = scene.Ahead("Gate").GetComponentInParent<Gate>();
         RollThrough(scene, scene.Ahead("Gate"));
         Assert.Equal(new[] { true, false, false }, notes.Select(n => n.isPlaying));
+        Assert.True(gate.GetComponent<Animator>().GetBool("Blink") && gate.circleParticle.isPlaying);
         RollThrough(scene, scene.Ahead("Gate"));
         RollThrough(scene, scene.Ahead("Gate"));
         Assert.Equal(1 + 2 + 3, Game_Controller.SCORE);

@@ -85,9 +85,8 @@ namespace EndlessManager {
         }
 
         void UpdateSlider () {
-            // Uses absolute z while maxValue is measured from the start z, so the two agree only
-            // when the start z is 0.
-            levelSlider.value = Player.transform.position.z;
+            // Measured from the start z, as maxValue is.
+            levelSlider.value = Player.transform.position.z - initialPlayerZ;
         }
 
         void UpdateUI () {

@@ -555,8 +555,6 @@ namespace EndlessManager
             {
                 canControl = false;
                 mainCamera.GetComponent<Camera_Behavior>().stopFollowing = true;
-                // canControl stays false after this; Die or ResetPosition sets it true again.
-                gameController.SetNextLevel();
                 soundIndex = 0;
 
                 if (gameController.soundEnabled)
@@ -572,6 +570,9 @@ namespace EndlessManager
 
                 PlayerPrefs.SetInt("PERFECTS", PlayerPrefs.GetInt("PERFECTS") + perfectsThisRun);
                 perfectsThisRun = 0;
+
+                // After the totals are stored, so the next level's shop progress counts them.
+                gameController.SetNextLevel();
             }
         }
 
