@@ -336,7 +336,8 @@ public class GameScene
         string info = shop.infoPanel.GetComponent<Animator>().GetBool("Bump") ? " info \"" + shop.infoText.text.Replace('\n', ' ') + "\"" : "";
         Transform next = Ahead();
         string ahead = next == null ? "none" : next.tag + " " + F(next.position.x) + " " + F(next.position.z);
-        return $"{Game_Controller.gameState} level {chunks.level + 1} ball {F(pos.x)} {F(pos.y)} {F(pos.z)} score {Game_Controller.SCORE} coins {Game_Controller.COINS} panel {panel}{info} ahead {ahead}";
+        Texture skin = player.sphereMesh.material.mainTexture;
+        return $"{Game_Controller.gameState} level {chunks.level + 1} ball {F(pos.x)} {F(pos.y)} {F(pos.z)} score {Game_Controller.SCORE} coins {Game_Controller.COINS} panel {panel}{info} ahead {ahead}" + (skin ? " skin " + skin.name : "");
     }
 
     static string F(float f) => f.ToString("0.00", CultureInfo.InvariantCulture);

@@ -118,8 +118,6 @@ namespace UnityEngine
         /// </summary>
         public static bool operator ==(Color c, Color d) => Math.Abs(c.r - d.r) + Math.Abs(c.g - d.g) + Math.Abs(c.b - d.b) + Math.Abs(c.a - d.a) < 1e-4f;
         public static bool operator !=(Color c, Color d) => !(c == d);
-
-        public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 
     public static class Mathf
