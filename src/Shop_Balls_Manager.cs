@@ -55,11 +55,11 @@ public class Shop_Balls_Manager : MonoBehaviour
         perfectsMade = PlayerPrefs.GetInt("PERFECTS");
 
         InitializeShopButtons();
-        AddListeners();
 
         // Skin 0 is always unlocked. The snapshot below is taken after this, so slot 0 counts as
         // part of the baseline.
         shopButtons[0].UnlockObject();
+        AddListeners();
 
         // Unlock state when the shop started, used by IsNewBallAvailable to spot skins unlocked
         // since then.

@@ -11,6 +11,9 @@ public class ShopTests
         scene.Frames(1);
         Shop_Button gatesBall = scene.shop.transform.GetChild(6).GetComponent<Shop_Button>();
 
+        scene.Run("shop 0");
+        Assert.Same(scene.shop.ballsTextures[0], scene.player.sphereMesh.material.mainTexture);
+
         scene.Run("shop 1");
         Assert.Equal("Reach level 5\n4/5", scene.shop.infoText.text);
         scene.Run("hide");
