@@ -13,7 +13,7 @@ public class Character_Shop : MonoBehaviour {
     void Start () {
         // Expects the price Text as the first child of this object's first child.
         priceText = transform.GetChild (0).GetChild (0).GetComponent<Text> ();
-        priceText.text = string.Empty + price;
+        priceText.text = price.ToString ();
     }
 
     // Update is called once per frame

@@ -30,7 +30,7 @@ public class Gate : MonoBehaviour
         thisAnimator = GetComponent<Animator>();
         // With frequency 2 each gate picks a value in 1.5 to 2.5, so neighbouring gates drift out
         // of phase.
-        randomFrequency = UnityEngine.Random.Range(frequency - 0.5f, frequency + 0.5f);
+        randomFrequency = Random.Range(frequency - 0.5f, frequency + 0.5f);
     }
 
     private void Update()

@@ -124,7 +124,7 @@ namespace EndlessManager {
 
         void SpawnChunk (Vector3 spawnPos, int chunkIndex) {
             // On fait spawn un "BLOC"
-            GameObject chunk = Instantiate (chunksPrefabs[chunkIndex].gameObject, spawnPos, Quaternion.identity, transform);
+            Instantiate (chunksPrefabs[chunkIndex].gameObject, spawnPos, Quaternion.identity, transform);
 
             chunksSpawned++;
         }
@@ -150,7 +150,7 @@ namespace EndlessManager {
             if (level >= 6 && level < 10) {
                 temp = Random.Range (firstNormalChunk, firstHardChunk);
             }
-            if (level >= 10 && level < 15 && level < 15) {
+            if (level >= 10 && level < 15) {
                 // Over levels 10 to 14 the upper bound grows by one per level from firstHardChunk
                 // plus 5, capped at firstExtremeChunk.
                 int n = level - 5;

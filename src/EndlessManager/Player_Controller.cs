@@ -145,7 +145,7 @@ namespace EndlessManager
         private void Start()
         {
             // 30 degrees in radians, about 0.524, used as the clamp on the quaternion z component.
-            maxRot = 30f * Mathf.PI / 180f;
+            maxRot = 30f * Mathf.Deg2Rad;
 
             gameController = FindObjectOfType<Game_Controller>();
             thisRigidbody = GetComponent<Rigidbody>();
@@ -304,7 +304,6 @@ namespace EndlessManager
             {
                 slideReleasedPos = GetCorrectedMousePosition();
                 float displace = slideReleasedPos.x - slidePressedPos.x;
-                Vector3 pos = transform.position;
 
                 Quaternion quat = rotationCenter.rotation;
                 // On a 1080-pixel-wide screen, a 540-pixel drag with moveSpeedCoef 1 adds 0.5 to
@@ -415,15 +414,11 @@ namespace EndlessManager
                                             sphereMesh.transform.right, (actualPos - previousPos).magnitude * meshRotationCoef
                                             );
 
-            float mag = (actualPos - previousPos).magnitude * 10;
-
             previousPos = transform.position;
         }
 
         private void OnCollisionEnter(Collision collision)
         {
-            bool right = true;
-
             // Revive Management
             if (collision.transform.tag == "Enemy")
             {
@@ -435,15 +430,14 @@ namespace EndlessManager
                 }
                 else
                 {
-                    // right is always true, so any enemy hit after the panel has been shown leads
-                    // to Die.
+                    // Any enemy hit after the panel has been shown leads to Die.
                     if (reviveAsked == false)
                     {
                         // Ad is set will arrange revive panel with a simple function
                         adManager.ShowRevivePanel();
                         reviveAsked = true;
                     }
-                    else if (reviveAsked == right)
+                    else if (reviveAsked)
                     {
                         // Meaning that player has vastes his oppurtunity
                         Die();
