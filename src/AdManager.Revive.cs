@@ -32,7 +32,7 @@ public partial class AdManager : MonoBehaviour {
     /// </summary>
     public IEnumerator WaitForRealSeconds (float delay) {
         float start = Time.realtimeSinceStartup;
-        while (Time.realtimeSinceStartup < start + delay && !test) {
+        while (Time.realtimeSinceStartup < start + delay && !countdownStopped) {
             circularCounter.fillAmount = 1 - ((Time.realtimeSinceStartup - start) / delay);
             yield return null;
         }
@@ -40,12 +40,12 @@ public partial class AdManager : MonoBehaviour {
 
     IEnumerator DecreaseCircularCounter (float delay) {
 
-        test = false;
+        countdownStopped = false;
         yield return StartCoroutine (WaitForRealSeconds (delay));
 
-        // Skipped when test was set during the wait, so an ended offer does not also kill the
-        // player.
-        if (!test) {
+        // Skipped when countdownStopped was set during the wait, so an ended offer does not also
+        // kill the player.
+        if (!countdownStopped) {
 
             playerController.Die ();
             playerController.reviveAsked = false;
@@ -57,7 +57,7 @@ public partial class AdManager : MonoBehaviour {
     /// Ends the countdown that is still running, so that only this death is counted.
     /// </summary>
     IEnumerator WaitAndDie () {
-        test = true;
+        countdownStopped = true;
         yield return null;
         playerController.Die ();
     }

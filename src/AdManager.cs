@@ -15,11 +15,11 @@ public partial class AdManager : MonoBehaviour {
     public Image circularCounter;
 
     /// <summary>
-    /// test is static, so every AdManager shares it; the revive countdown stops early once it is
-    /// set.
+    /// countdownStopped is static, so every AdManager shares it; the revive countdown stops early
+    /// once it is set.
     /// </summary>
     [Header(" Ad Stuff ")]
-    public static bool test;
+    public static bool countdownStopped;
     string gameId = "YOUR_UNITY_ADS_GAME_ID";
     public string placementId = "rewardedVideo";
 

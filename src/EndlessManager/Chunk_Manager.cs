@@ -192,18 +192,18 @@ namespace EndlessManager {
             if (!spawnByDistance) {
                 switch (GetSpawningAxis ()) {
                     case 0:
-                        float x = lastSpawnedBlock.GetComponent<Chunk> ().xSize;
+                        float previousSize = lastSpawnedBlock.GetComponent<Chunk> ().xSize;
                         // Edges touch: half the previous size plus half the new one. Example: 10
                         // then 20 moves 15.
-                        pos.x += (x / 2) + chunksPrefabs[chunkIndex].xSize / 2;
+                        pos.x += (previousSize / 2) + chunksPrefabs[chunkIndex].xSize / 2;
                         break;
                     case 1:
-                        x = lastSpawnedBlock.GetComponent<Chunk> ().ySize;
-                        pos.y += (x / 2) + chunksPrefabs[chunkIndex].ySize / 2;
+                        previousSize = lastSpawnedBlock.GetComponent<Chunk> ().ySize;
+                        pos.y += (previousSize / 2) + chunksPrefabs[chunkIndex].ySize / 2;
                         break;
                     case 2:
-                        x = lastSpawnedBlock.GetComponent<Chunk> ().zSize;
-                        pos.z += (x / 2) + chunksPrefabs[chunkIndex].zSize / 2;
+                        previousSize = lastSpawnedBlock.GetComponent<Chunk> ().zSize;
+                        pos.z += (previousSize / 2) + chunksPrefabs[chunkIndex].zSize / 2;
                         break;
                 }
             } else {
